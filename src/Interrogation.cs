@@ -36,7 +36,7 @@ public class Interrogation : MonoBehaviour
 		playerNames = new List<string>();
 		PulseTimer = Screen.height * -1;
 		notUsedRoles = new List<int> (new int[9]);
-		usedRoles = new List<int>(new int[9]);
+		usedRoles = new List<int>(new int[10]);
 		
 		music.GetComponent<AudioSource>().PlayOneShot(musicClip);
 
@@ -125,7 +125,7 @@ public class Interrogation : MonoBehaviour
 			}
 		}
 		else
-			Network.CloseConnection(Network.connections[playersAllowed - 1], true);	
+			Network.CloseConnection(Network.connections[Network.connections.Length - 1], true);	
 	}
 	
 	public void OnConnectedToServer()
@@ -292,7 +292,7 @@ public class Interrogation : MonoBehaviour
 						GetComponent<AudioSource>().PlayOneShot(buttonClick);
 						creatingGame = false;
 					}
-					if (gameName != string.Empty && gameName != "Enter Game Name")
+					if (gameName != string.Empty && gameName != "ENTER GAME NAME")
 					{
 						if (GUI.Button(new Rect(Screen.width * .5f + playerPosX * .5f, Screen.height * .5f + playerPosY * .25f, playerPosX * 2, playerPosY), "START"))
 						{
