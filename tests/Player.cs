@@ -47,14 +47,18 @@ sealed class Player : IDisposable
 	}
 
 	/// <summary>
-	/// The first player hosts GAME and the others join it, until every lobby lists every name.
+	/// The first player hosts GAME and the others join it, each once the one before is listed, until every
+	/// lobby lists every name.
 	/// </summary>
 	public static Player[] Lobby(string masterServer, params string[] names)
 	{
 		Player[] players = Named(masterServer, names);
 		players[0].Host("GAME");
 		for (int i = 1; i < names.Length; i++)
+		{
 			players[i].Join("GAME");
+			players[i].Until(screen => Lists(screen, names[i]));
+		}
 		foreach (Player player in players)
 			player.Until(screen => Array.TrueForAll(names, name => Lists(screen, name)));
 		return players;
