@@ -24,6 +24,16 @@ public class RoundTests
 		return screen.Split('\n')[3];
 	}
 
+	static int MimicOf(string[] screens)
+	{
+		return Array.FindIndex(screens, screen => screen.Contains(Mimic));
+	}
+
+	static string HiddenOf(string[] screens)
+	{
+		return LocationOf(screens.First(screen => !screen.Contains(Mimic)));
+	}
+
 	[Fact]
 	public void StartGivesEveryoneButTheMimicTheLocationAndARole()
 	{
@@ -70,8 +80,8 @@ public class RoundTests
 		Player[] players = Player.Lobby(Player.Folder(), "HOST", "ANN", "BOB");
 		using Player host = players[0], ann = players[1], bob = players[2];
 		string[] screens = Player.Round(players);
-		Player mimic = players[Array.FindIndex(screens, screen => screen.Contains(Mimic))];
-		string hidden = LocationOf(screens.First(screen => !screen.Contains(Mimic)));
+		Player mimic = players[MimicOf(screens)];
+		string hidden = HiddenOf(screens);
 		string wrong = Locations.Select(location => Upper(location, "Name")).First(name => !hidden.StartsWith("[" + name + "]"));
 
 		mimic.Click(wrong);
@@ -90,8 +100,8 @@ public class RoundTests
 		Player[] players = Player.Lobby(Player.Folder(), "HOST", "ANN", "BOB");
 		using Player host = players[0], ann = players[1], bob = players[2];
 		string[] screens = Player.Round(players);
-		int mimic = Array.FindIndex(screens, screen => screen.Contains(Mimic));
-		string hidden = LocationOf(screens.First(screen => !screen.Contains(Mimic)));
+		int mimic = MimicOf(screens);
+		string hidden = HiddenOf(screens);
 		string right = Locations.Select(location => Upper(location, "Name")).Single(name => hidden.StartsWith("[" + name + "]"));
 
 		players[mimic].Click(right, "YES");
@@ -105,7 +115,7 @@ public class RoundTests
 			player.Click("CONTINUE");
 		host.Expect("<START>");
 		string[] next = Player.Round(players);
-		Assert.NotEqual(hidden, LocationOf(next.First(screen => !screen.Contains(Mimic))));
+		Assert.NotEqual(hidden, HiddenOf(next));
 	}
 
 	[Fact]
@@ -115,7 +125,7 @@ public class RoundTests
 		using Player host = players[0], ann = players[1], bob = players[2];
 		string[] names = { "HOST", "ANN", "BOB" };
 		string[] screens = Player.Round(players);
-		int mimic = Array.FindIndex(screens, screen => screen.Contains(Mimic));
+		int mimic = MimicOf(screens);
 		int caught = (mimic + 1) % 3, deceived = (mimic + 2) % 3;
 
 		foreach (Player player in players)
