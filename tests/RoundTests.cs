@@ -61,6 +61,20 @@ public class RoundTests
 	}
 
 	[Fact]
+	public void TenPlayersEachGetARole()
+	{
+		Player[] players = Player.Lobby(Player.Folder(), "HOST", "ANN", "BOB", "CAT", "DAN", "EVE", "FAY", "GUS", "HAL", "IDA");
+		try
+		{
+			Assert.Single(Player.Round(players), screen => screen.Contains(Mimic));
+		}
+		finally
+		{
+			Array.ForEach(players, player => player.Dispose());
+		}
+	}
+
+	[Fact]
 	public void SuggestedQuestionsWrapAtBothEnds()
 	{
 		Player[] players = Player.Lobby(Player.Folder(), "HOST", "ANN", "BOB");
