@@ -47,12 +47,21 @@ sealed class Player : IDisposable
 	}
 
 	/// <summary>
-	/// The first player hosts GAME and the others join it, each once the one before is listed, until every
-	/// lobby lists every name.
+	/// Named players, gathered in one lobby.
 	/// </summary>
 	public static Player[] Lobby(string masterServer, params string[] names)
 	{
 		Player[] players = Named(masterServer, names);
+		Gather(players, names);
+		return players;
+	}
+
+	/// <summary>
+	/// The first player hosts GAME and the others join it, each once the one before is listed, until every
+	/// lobby lists every name.
+	/// </summary>
+	public static void Gather(Player[] players, params string[] names)
+	{
 		players[0].Host("GAME");
 		for (int i = 1; i < names.Length; i++)
 		{
@@ -61,7 +70,6 @@ sealed class Player : IDisposable
 		}
 		foreach (Player player in players)
 			player.Until(screen => Array.TrueForAll(names, name => Lists(screen, name)));
-		return players;
 	}
 
 	/// <summary>

@@ -174,11 +174,7 @@ public class RoundTests
 		ann.Expect("[YOU HAVE DISCONNECTED]");
 		bob.Expect("[YOU HAVE DISCONNECTED]");
 
-		host.Host("GAME");
-		ann.Join("GAME");
-		ann.Until(screen => Player.Lists(screen, "ANN"));
-		bob.Join("GAME");
-		bob.Until(screen => Player.Lists(screen, "BOB"));
+		Player.Gather(players, "HOST", "ANN", "BOB");
 		Player.Round(players);
 		host.Click("EXIT", "YES");
 		ann.Expect("[YOU HAVE DISCONNECTED]");
