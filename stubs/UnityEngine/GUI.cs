@@ -34,9 +34,10 @@ namespace UnityEngine
 				screen.Append(i > 0 && drawn[i].Key == drawn[i - 1].Key ? " " : "\n");
 				screen.Append(drawn[i].Value);
 			}
-			if (screen.ToString() != printed)
+			string text = screen.ToString();
+			if (text != printed)
 			{
-				printed = screen.ToString();
+				printed = text;
 				Console.WriteLine(printed);
 			}
 		}

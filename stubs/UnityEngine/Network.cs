@@ -355,7 +355,10 @@ namespace UnityEngine
 				{
 					MethodInfo method = component.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					if (method != null && method.IsDefined(typeof(RPC), false))
-						received |= PlayerLoop.Send(component, name, args);
+					{
+						PlayerLoop.Invoke(component, method, args);
+						received = true;
+					}
 				}
 			}
 			if (!received)

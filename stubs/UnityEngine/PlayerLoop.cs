@@ -122,6 +122,12 @@ namespace UnityEngine
 			MethodInfo method = target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			if (method == null)
 				return false;
+			Invoke(target, method, args);
+			return true;
+		}
+
+		internal static void Invoke(Component target, MethodInfo method, object[] args)
+		{
 			try
 			{
 				object result = method.Invoke(target, method.GetParameters().Length == 0 ? null : args);
@@ -132,7 +138,6 @@ namespace UnityEngine
 			{
 				Console.Error.WriteLine(e.InnerException ?? e);
 			}
-			return true;
 		}
 
 		/// <summary>
