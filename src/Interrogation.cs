@@ -120,12 +120,18 @@ public class Interrogation : MonoBehaviour
 			}
 			else
 			{
-				GetComponent<NetworkView>().RPC ("NameUsed", RPCMode.Others);
+				GetComponent<NetworkView>().RPC ("NameUsed", newPlayer);
+				playersReady--;
 				Network.CloseConnection(Network.connections[Network.connections.Length - 1], true);
 			}
 		}
 		else
+		{
+			if (!alreadyMade)
+				playerNames.RemoveAt(playerNames.Count - 1);
+			playersReady--;
 			Network.CloseConnection(Network.connections[Network.connections.Length - 1], true);	
+		}
 	}
 	
 	public void OnConnectedToServer()
@@ -416,7 +422,8 @@ public class Interrogation : MonoBehaviour
 
 			else if (KickedTimer > 0)
 			{
-				KickedTimer -= Time.deltaTime;
+				if (Event.current.type == EventType.Repaint)
+					KickedTimer -= Time.deltaTime;
 				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY * 1), DisconnectMessage.ToUpper());
 			}
 			if (editName == editNameBool)
@@ -941,12 +948,12 @@ public class Interrogation : MonoBehaviour
 								
 							int newSpy = Random.Range(0, playerNames.Count);
 							int newFirst = Random.Range(0, playerNames.Count);
-							notUsedRoles = new List<int>(new int[9]); 
+							notUsedRoles = new List<int>(new int[10]); 
 							
 							for (index = 0; index < notUsedRoles.Count; index++)
-								notUsedRoles[index] = index;
+								notUsedRoles[index] = index + 1;
 								
-							for (roleSlot = 0; roleSlot < 9; roleSlot++)
+							for (roleSlot = 0; roleSlot < 10; roleSlot++)
 							{
 								pick = Random.Range(0, notUsedRoles.Count);
 								usedRoles[roleSlot] = notUsedRoles[pick];
@@ -1559,7 +1566,7 @@ public class Interrogation : MonoBehaviour
 	{
 		if (newVote == currentSpy)
 			correctVotes += 1;
-		if (totalVotes == playerNames.Count)
+		if (Network.isServer && totalVotes == playerNames.Count)
 		{
 			for (int k = 0; k < playerNames.Count; k++)
 			{

@@ -34,6 +34,15 @@ public class RoundTests
 		return LocationOf(screens.First(screen => !screen.Contains(Mimic)));
 	}
 
+	/// <summary>
+	/// The mimic names the hidden location, which ends the round.
+	/// </summary>
+	internal static void GuessRight(Player[] players, string[] screens)
+	{
+		string hidden = HiddenOf(screens);
+		players[MimicOf(screens)].Click(Locations.Select(location => Upper(location, "Name")).Single(name => hidden.StartsWith("[" + name + "]")), "YES");
+	}
+
 	[Fact]
 	public void StartGivesEveryoneButTheMimicTheLocationAndARole()
 	{
@@ -46,7 +55,7 @@ public class RoundTests
 		Assert.Equal(LocationOf(others[0]), LocationOf(others[1]));
 		JsonElement location = Assert.Single(Locations, found => LocationOf(others[0]) == "[" + Upper(found, "Name") + "] [" + Upper(found, "Description") + "]");
 		foreach (string screen in others)
-			Assert.Contains(Enumerable.Range(1, 8), role => screen.Contains("]\n[" + Upper(location, "Role" + role) + "] [" + Upper(location, "Description" + role) + "]\n"));
+			Assert.Contains(Enumerable.Range(1, 10), role => screen.Contains("]\n[" + Upper(location, "Role" + role) + "] [" + Upper(location, "Description" + role) + "]\n"));
 		Assert.Single(screens, screen => screen.Contains("{RedLightOn}"));
 		Assert.Equal(2, screens.Count(screen => screen.Contains("{RedLightOff}")));
 		foreach (JsonElement each in Locations)
@@ -66,7 +75,9 @@ public class RoundTests
 		Player[] players = Player.Lobby(Player.Folder(), "HOST", "ANN", "BOB", "CAT", "DAN", "EVE", "FAY", "GUS", "HAL", "IDA");
 		try
 		{
-			Assert.Single(Player.Round(players), screen => screen.Contains(Mimic));
+			string[] screens = Player.Round(players);
+			Assert.Single(screens, screen => screen.Contains(Mimic));
+			Assert.Equal(9, screens.Where(screen => !screen.Contains(Mimic)).Select(screen => screen.Split('\n')[4]).Distinct().Count());
 		}
 		finally
 		{
@@ -116,9 +127,8 @@ public class RoundTests
 		string[] screens = Player.Round(players);
 		int mimic = MimicOf(screens);
 		string hidden = HiddenOf(screens);
-		string right = Locations.Select(location => Upper(location, "Name")).Single(name => hidden.StartsWith("[" + name + "]"));
 
-		players[mimic].Click(right, "YES");
+		GuessRight(players, screens);
 		for (int i = 0; i < players.Length; i++)
 			players[i].Expect(i == mimic ? "[EXCELLENT! YOU HAVE FOUND THEIR LOCATION!]\n<CONTINUE>" : "[" + new[] { "HOST", "ANN", "BOB" }[mimic] + " FOUND YOUR LOCATION...]\n<CONTINUE>");
 		host.Click("CONTINUE");
@@ -157,6 +167,8 @@ public class RoundTests
 		players[mimic].Expect("[GOOD! ONLY 1 OUT OF 2 CAUGHT YOU!]\n<CONTINUE>");
 		players[caught].Expect("[EXCELLENT! YOU CAUGHT THE MIMIC!]\n<CONTINUE>");
 		Assert.Contains("ad: the interstitial ad would be shown now", players[deceived].Expect("[" + names[mimic] + " HAS DECIEVED YOU...]\n<CONTINUE>"));
+		Thread.Sleep(1000);
+		Assert.All(players, player => Assert.Single(player.Output.Split("ad: the interstitial ad would be shown now").Skip(1)));
 	}
 
 	[Fact]

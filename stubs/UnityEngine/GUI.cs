@@ -8,6 +8,17 @@ using System.Text;
 
 namespace UnityEngine
 {
+	public enum EventType { Repaint }
+
+	/// <summary>
+	/// The event that an OnGUI pass handles: here one pass a frame, which is also that frame's repaint.
+	/// </summary>
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		public static GUISkin skin = new GUISkin();

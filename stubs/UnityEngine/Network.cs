@@ -39,6 +39,11 @@ namespace UnityEngine
 		{
 			Network.Send(name, mode, args);
 		}
+
+		public void RPC(string name, NetworkPlayer target, params object[] args)
+		{
+			Network.Send(name, target, args);
+		}
 	}
 
 	public static class Network
@@ -339,6 +344,16 @@ namespace UnityEngine
 			}
 			if (mode == RPCMode.All || (mode == RPCMode.Server && isServer))
 				Deliver(name, args);
+		}
+
+		/// <summary>
+		/// To that player alone: on the server, one client.
+		/// </summary>
+		internal static void Send(string name, NetworkPlayer target, object[] args)
+		{
+			Peer peer = peers.Find(found => found.player.id == target.id);
+			if (peer != null)
+				peer.SendRpc(name, RPCMode.Server, args);
 		}
 
 		/// <summary>
