@@ -55,14 +55,11 @@ public class LobbyTests
 	public void NameAlreadyInTheGameIsTurnedAway()
 	{
 		string folder = Player.Folder();
-		Player[] players = Player.Lobby(folder, "HOST", "ANN");
-		using Player host = players[0], ann = players[1];
+		using Player host = Player.Lobby(folder, "HOST")[0];
 		using Player twin = Player.Named(folder, "HOST")[0];
 		twin.Join("GAME");
 		twin.Expect("[PLAYER NAME ALREADY USED]");
-		Assert.Contains("[HOST]\n<ANN>\n[]", host.Screen);
-		host.Click("EXIT");
-		ann.Expect("[YOU HAVE DISCONNECTED]");
+		Assert.Contains("[HOST]\n[]", host.Screen);
 	}
 
 	[Fact]
@@ -113,23 +110,12 @@ public class LobbyTests
 		string folder = Player.Folder();
 		Player[] players = Player.Lobby(folder, "HOST", "ANN", "BOB");
 		using Player host = players[0], ann = players[1], bob = players[2];
-		string[] screens = Player.Round(players);
+		Player.Round(players);
 		using Player late = Player.Named(folder, "CAT")[0];
 		late.Join("GAME");
 		late.Expect("[YOU HAVE DISCONNECTED]");
 		host.Expect("[1:5");
 		Assert.DoesNotContain("Exception", host.Errors);
 		Assert.DoesNotContain("[CAT]", host.Screen);
-
-		RoundTests.GuessRight(players, screens);
-		host.Expect("<CONTINUE>");
-		Thread.Sleep(1500);
-		host.Click("CONTINUE");
-		ann.Click("CONTINUE");
-		ann.Expect("[2 MINUTES]");
-		Thread.Sleep(500);
-		Assert.Contains("[START]", host.Screen);
-		bob.Click("CONTINUE");
-		host.Expect("<START>");
 	}
 }

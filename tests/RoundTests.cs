@@ -34,15 +34,6 @@ public class RoundTests
 		return LocationOf(screens.First(screen => !screen.Contains(Mimic)));
 	}
 
-	/// <summary>
-	/// The mimic names the hidden location, which ends the round.
-	/// </summary>
-	internal static void GuessRight(Player[] players, string[] screens)
-	{
-		string hidden = HiddenOf(screens);
-		players[MimicOf(screens)].Click(Locations.Select(location => Upper(location, "Name")).Single(name => hidden.StartsWith("[" + name + "]")), "YES");
-	}
-
 	[Fact]
 	public void StartGivesEveryoneButTheMimicTheLocationAndARole()
 	{
@@ -127,8 +118,9 @@ public class RoundTests
 		string[] screens = Player.Round(players);
 		int mimic = MimicOf(screens);
 		string hidden = HiddenOf(screens);
+		string right = Locations.Select(location => Upper(location, "Name")).Single(name => hidden.StartsWith("[" + name + "]"));
 
-		GuessRight(players, screens);
+		players[mimic].Click(right, "YES");
 		for (int i = 0; i < players.Length; i++)
 			players[i].Expect(i == mimic ? "[EXCELLENT! YOU HAVE FOUND THEIR LOCATION!]\n<CONTINUE>" : "[" + new[] { "HOST", "ANN", "BOB" }[mimic] + " FOUND YOUR LOCATION...]\n<CONTINUE>");
 		host.Click("CONTINUE");
