@@ -50,12 +50,11 @@ public class Interrogation : MonoBehaviour
 	
 	public void FixedUpdate()
 	{
-		bool refresh = true;
 		PulseTimer += Screen.height / 3 * Time.deltaTime;
 		if (PulseTimer >= Screen.height)
 			PulseTimer = Screen.height * -2;
 		
-		if (refreshing == refresh)
+		if (refreshing)
 		{
 			Timer -= Time.deltaTime;
 			if (Timer > 0)
@@ -79,8 +78,7 @@ public class Interrogation : MonoBehaviour
 		else if (gameTimer > 0 && Network.isServer)
 		{
 			gameTimer -= Time.deltaTime;
-			float newTime = gameTimer;
-			GetComponent<NetworkView>().RPC ("AdjustTimer", RPCMode.All, newTime);
+			GetComponent<NetworkView>().RPC ("AdjustTimer", RPCMode.All, gameTimer);
 		}
 	}
 	
@@ -110,13 +108,9 @@ public class Interrogation : MonoBehaviour
 		{
 			if (!alreadyMade)
 			{
-				float newTime = gameTime;
-				GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.Others, newTime);
+				GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.Others, gameTime);
 				for (int i = 0; i < playerNames.Count; i++)
-				{
-					string newName = playerNames[i];
-					GetComponent<NetworkView>().RPC ("AddPlayer", RPCMode.Others, newName);
-				}
+					GetComponent<NetworkView>().RPC ("AddPlayer", RPCMode.Others, playerNames[i]);
 			}
 			else
 			{
@@ -136,22 +130,19 @@ public class Interrogation : MonoBehaviour
 	
 	public void OnConnectedToServer()
 	{
-		string newName = playerName;
-		int readyCount = 1;
 		myConnection = Network.connections.Length;
-		GetComponent<NetworkView>().RPC("ReadyNewGame", RPCMode.Server, readyCount);
-		GetComponent<NetworkView>().RPC ("AddPlayer", RPCMode.Server, newName);
+		GetComponent<NetworkView>().RPC("ReadyNewGame", RPCMode.Server, 1);
+		GetComponent<NetworkView>().RPC ("AddPlayer", RPCMode.Server, playerName);
 	}
 
 	
 	public void OnDisconnectedFromServer(NetworkDisconnection info)
 	{
-		bool alreadyMadeBool = true;
 		if (info == NetworkDisconnection.LostConnection && !alreadyMade)
 			DisconnectMessage = "YOU HAVE LOST CONNECTION";
 		else if(info == NetworkDisconnection.Disconnected && !alreadyMade)
 			DisconnectMessage = "YOU HAVE DISCONNECTED";
-		else if (alreadyMade == alreadyMadeBool)
+		else if (alreadyMade)
 			DisconnectMessage = "PLAYER NAME ALREADY USED";
 		KickedTimer = 3;
 		ResetBools();
@@ -191,13 +182,10 @@ public class Interrogation : MonoBehaviour
 
 	public void OnGUI()
 	{
-		bool editNameBool = true;
-		int index, digit, roleSlot, pick, readyChange;
-		string nameToSend, timeText;
-		int spyIndex, firstIndex, roleToSend, voteTarget, minutes, seconds;
-		string leavingPlayer;
-		int connectionId;
-		float newTime, buttonPosX, buttonPosY;
+		int index, digit, roleSlot, pick;
+		string timeText;
+		int minutes, seconds;
+		float buttonPosX, buttonPosY;
 		
 		GUI.DrawTexture(new Rect(0, PulseTimer, Screen.width, Screen.height), BlueLaser);
 		GUI.DrawTexture(new Rect(0,0, Screen.width, Screen.height), Background);
@@ -283,7 +271,7 @@ public class Interrogation : MonoBehaviour
 						creatingGame = false;
 					}
 				}
-				if (creatingGame == editNameBool && editingName != "Game Name")
+				if (creatingGame && editingName != "Game Name")
 				{
 					if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height * .3f + playerPosY, playerPosX * 5, playerPosY), gameName))
 					{
@@ -314,9 +302,9 @@ public class Interrogation : MonoBehaviour
 						GUI.Box(new Rect(Screen.width * .5f + playerPosX * .5f, Screen.height * .5f + playerPosY * .25f, playerPosX * 2, playerPosY), "START");
 				}
 			}
-			else if (refreshing == editNameBool)
+			else if (refreshing)
 				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY), "FINDING GAMES...");
-			else if (selectingGame == editNameBool)
+			else if (selectingGame)
 			{
 				if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height - playerPosY * 1.25f, playerPosX * 5, playerPosY), "CANCEL"))
 				{
@@ -340,7 +328,7 @@ public class Interrogation : MonoBehaviour
 					}
 				}
 			}
-			else if (!joinedGame && loadingGame == editNameBool)
+			else if (!joinedGame && loadingGame)
 			{
 				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY), "CONNECTING...");
 				if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height - playerPosY * 1.25f, playerPosX * 5, playerPosY), "CANCEL"))
@@ -349,7 +337,7 @@ public class Interrogation : MonoBehaviour
 					loadingGame = false;
 				}
 			}
-			else if (howToPlay == editNameBool)
+			else if (howToPlay)
 			{
 				if (GUI.Button(new Rect(Screen.width * .5f - playerPosX, Screen.height - playerPosY * 1.1f, playerPosX*2, playerPosY), "EXIT"))
 				{
@@ -404,7 +392,7 @@ public class Interrogation : MonoBehaviour
 					}
 				}
 			}
-			else if (exitGame == editNameBool)
+			else if (exitGame)
 			{
 				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height * .5f - playerPosY * .5f, playerPosX * 5, playerPosY), "ARE YOU SURE?");
 				if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height * .5f + playerPosY * .6f, playerPosX * 2, playerPosY), "NO"))
@@ -426,7 +414,7 @@ public class Interrogation : MonoBehaviour
 					KickedTimer -= Time.deltaTime;
 				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY * 1), DisconnectMessage.ToUpper());
 			}
-			if (editName == editNameBool)
+			if (editName)
 			{
 				if (editingName == "Player Name")
 					GUI.Box(new Rect(Screen.width * .5f - playerPosX * 2.5f, Screen.height - playerPosY * 6.25f, playerPosX * 5, playerPosY), playerName.ToUpper());
@@ -897,8 +885,7 @@ public class Interrogation : MonoBehaviour
 						if (GUI.Button(new Rect(Screen.width * .65f, Screen.height * .2f, Screen.width * .1f, Screen.height * .1f), "<"))
 						{
 							GetComponent<AudioSource>().PlayOneShot(buttonClick);
-							newTime = gameTime - 1;
-							GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.All, newTime);
+							GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.All, gameTime - 1);
 						}
 					}
 					else
@@ -909,8 +896,7 @@ public class Interrogation : MonoBehaviour
 						if (GUI.Button(new Rect(Screen.width - Screen.width * .1f, Screen.height * .2f, Screen.width * .1f, Screen.height * .1f), ">"))
 						{
 							GetComponent<AudioSource>().PlayOneShot(buttonClick);
-							newTime = gameTime + 1;
-							GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.All, newTime);
+							GetComponent<NetworkView>().RPC ("ChangeStartTime", RPCMode.All, gameTime + 1);
 						}
 					}
 					else 
@@ -928,8 +914,7 @@ public class Interrogation : MonoBehaviour
 								{
 									GetComponent<AudioSource>().PlayOneShot(buttonClick);
 									Network.CloseConnection(Network.connections[index - 1], true);
-									leavingPlayer = playerNames[index];
-									GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, leavingPlayer);
+									GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, playerNames[index]);
 								}
 							}
 						}
@@ -962,18 +947,14 @@ public class Interrogation : MonoBehaviour
 								
 							for (index = 0; index < playerNames.Count; index++)
 							{
-								nameToSend = playerNames[index].ToString();
-								spyIndex = newSpy;
-								firstIndex = newFirst;
-								roleToSend = usedRoles[index];	
-								GetComponent<NetworkView>().RPC ("WhoIsFirst", RPCMode.All, firstIndex);
+								GetComponent<NetworkView>().RPC ("WhoIsFirst", RPCMode.All, newFirst);
 								if (index == newSpy)
 								{
-									GetComponent<NetworkView>().RPC ("Spy", RPCMode.All, nameToSend, spyIndex, randLocation);
+									GetComponent<NetworkView>().RPC ("Spy", RPCMode.All, playerNames[index], newSpy, randLocation);
 									currentSpy = index;
 								}
 								else
-									GetComponent<NetworkView>().RPC ("NotSpy", RPCMode.All, nameToSend, randLocation, roleToSend, spyIndex);
+									GetComponent<NetworkView>().RPC ("NotSpy", RPCMode.All, playerNames[index], randLocation, usedRoles[index], newSpy);
 							}
 
 							playersReady = 0;
@@ -1068,7 +1049,7 @@ public class Interrogation : MonoBehaviour
 						}
 						GUI.EndScrollView();
 						
-						if (ImFirst == editNameBool)
+						if (ImFirst)
 							GUI.DrawTexture(new Rect(Screen.width * .5f - playerPosX, Screen.height - playerPosY * 3.8f, playerPosX * 2, playerPosX * 2), RedLightOn);
 						else
 							GUI.DrawTexture(new Rect(Screen.width * .5f - playerPosX, Screen.height - playerPosY * 3.8f, playerPosX * 2, playerPosX * 2), RedLightOff);
@@ -1079,7 +1060,7 @@ public class Interrogation : MonoBehaviour
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .3f, playerPosX*8, playerPosY), spyMessage);
 						}
 						
-						if (confirmation == editNameBool)
+						if (confirmation)
 						{
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .25f - playerPosY * .1f, playerPosX * 8, playerPosY), "ARE YOU SURE?");
 							if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * 0.25f + playerPosY * 1.1f, playerPosX * 2, playerPosY), "NO"))
@@ -1093,8 +1074,7 @@ public class Interrogation : MonoBehaviour
 								{
 									if (currentGuess == hiddenLocation)
 									{
-										connectionId = myConnection;
-										GetComponent<NetworkView>().RPC ("SpyGuessedCorrectly", RPCMode.All, connectionId);
+										GetComponent<NetworkView>().RPC ("SpyGuessedCorrectly", RPCMode.All, myConnection);
 									}
 									else
 									{
@@ -1148,10 +1128,8 @@ public class Interrogation : MonoBehaviour
 											if (GUI.Button(new Rect(buttonPosX, buttonPosY,  playerPosX*5, playerPosY), playerNames[index].ToUpper()))
 											{
 												votedFor = index;
-												voteTarget = votedFor;
-												connectionId = myConnection;
 												GetComponent<NetworkView>().RPC ("WaitingForResults", RPCMode.All);
-												GetComponent<NetworkView>().RPC ("VotedForSpy", RPCMode.All, voteTarget, connectionId);
+												GetComponent<NetworkView>().RPC ("VotedForSpy", RPCMode.All, votedFor, myConnection);
 												hasVoted = true;
 											}
 										}
@@ -1165,7 +1143,7 @@ public class Interrogation : MonoBehaviour
 						}
 						else if (!votingOver)
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX*4, Screen.height * .5f - playerPosY, playerPosX*8, playerPosY*2), "WAITING FOR PLAYERS...");
-						else if (votingOver == editNameBool)
+						else if (votingOver)
 						{
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX*4, Screen.height * .5f - playerPosY, playerPosX*8, playerPosY*2), endPhrase);
 							if (!adShowing)
@@ -1186,7 +1164,7 @@ public class Interrogation : MonoBehaviour
 			}
 			#endregion
 			#region Client Side
-			else if (Network.isClient && joinedGame == editNameBool)
+			else if (Network.isClient && joinedGame)
 			{
 				#region Lobby
 				if (!gameHasStarted)
@@ -1194,11 +1172,8 @@ public class Interrogation : MonoBehaviour
 					if (GUI.Button(new Rect(Screen.width * .74f, Screen.height * .89f, Screen.width * .25f, Screen.height * .1f), "EXIT"))
 					{
 						GetComponent<AudioSource>().PlayOneShot(buttonClick);
-						leavingPlayer = playerName;
-						readyChange = -1;
-						
-						GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, readyChange);
-						GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, leavingPlayer);
+						GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, -1);
+						GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, playerName);
 						Network.CloseConnection(Network.connections[myConnection - 1], true);
 						ResetBools();
 						playersReady = 0;
@@ -1291,7 +1266,7 @@ public class Interrogation : MonoBehaviour
 						}
 						GUI.EndScrollView();
 						
-						if (ImFirst == editNameBool)
+						if (ImFirst)
 							GUI.DrawTexture(new Rect(Screen.width * .5f - playerPosX, Screen.height - playerPosY * 3.8f, playerPosX * 2, playerPosX * 2), RedLightOn);
 						else
 							GUI.DrawTexture(new Rect(Screen.width * .5f - playerPosX, Screen.height - playerPosY * 3.8f, playerPosX * 2, playerPosX * 2), RedLightOff);
@@ -1302,7 +1277,7 @@ public class Interrogation : MonoBehaviour
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .3f, playerPosX*8, playerPosY), spyMessage);
 						}
 						
-						if (confirmation == editNameBool)
+						if (confirmation)
 						{
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .25f - playerPosY * .1f, playerPosX * 8, playerPosY), "ARE YOU SURE?");
 							if (GUI.Button(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * 0.25f + playerPosY * 1.1f, playerPosX * 2, playerPosY), "NO"))
@@ -1316,8 +1291,7 @@ public class Interrogation : MonoBehaviour
 								{
 									if (currentGuess == hiddenLocation)
 									{
-										connectionId = myConnection;
-										GetComponent<NetworkView>().RPC ("SpyGuessedCorrectly", RPCMode.All, connectionId);
+										GetComponent<NetworkView>().RPC ("SpyGuessedCorrectly", RPCMode.All, myConnection);
 									}
 									else
 									{
@@ -1329,10 +1303,8 @@ public class Interrogation : MonoBehaviour
 								}
 								else
 								{
-									leavingPlayer = playerName;
-									readyChange = -1;
-									GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, readyChange);
-									GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, leavingPlayer);
+									GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, -1);
+									GetComponent<NetworkView>().RPC ("RemovePlayer", RPCMode.All, playerName);
 									Network.CloseConnection(Network.connections[myConnection - 1], true);
 									ResetBools();
 									playersReady = 0;
@@ -1374,10 +1346,8 @@ public class Interrogation : MonoBehaviour
 											if (GUI.Button(new Rect(buttonPosX, buttonPosY,  playerPosX*5, playerPosY), playerNames[index].ToUpper()))
 											{
 												votedFor = index;
-												voteTarget = votedFor;
-												connectionId = myConnection;
 												GetComponent<NetworkView>().RPC ("WaitingForResults", RPCMode.All);
-												GetComponent<NetworkView>().RPC ("VotedForSpy", RPCMode.All, voteTarget, connectionId);
+												GetComponent<NetworkView>().RPC ("VotedForSpy", RPCMode.All, votedFor, myConnection);
 												hasVoted = true;
 											}
 										}
@@ -1391,7 +1361,7 @@ public class Interrogation : MonoBehaviour
 						}
 						else if (!votingOver)
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX*4, Screen.height * .5f - playerPosY, playerPosX*8, playerPosY*2), "WAITING FOR PLAYERS...");
-						else if (votingOver == editNameBool)
+						else if (votingOver)
 						{
 							GUI.Box(new Rect(Screen.width * .5f - playerPosX*4, Screen.height * .5f - playerPosY, playerPosX*8, playerPosY*2), endPhrase);
 							if (!adShowing)
@@ -1402,8 +1372,7 @@ public class Interrogation : MonoBehaviour
 									ResetBools();
 									joinedGame = true;
 									playersReady = 0;
-									readyChange = 1;
-									GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, readyChange);
+									GetComponent<NetworkView>().RPC ("ReadyNewGame", RPCMode.Server, 1);
 								}
 							}
 							else
@@ -1570,14 +1539,10 @@ public class Interrogation : MonoBehaviour
 		{
 			for (int k = 0; k < playerNames.Count; k++)
 			{
-				string thePlayer = playerNames[k].ToString();
-				int spyIndex = currentSpy;
-				float correct = correctVotes;
-				float total = totalVotes - 1;
 				if (currentSpy == k)
-					GetComponent<NetworkView>().RPC ("ResultSpy", RPCMode.All, thePlayer, correct, total, currentPlayer);
+					GetComponent<NetworkView>().RPC ("ResultSpy", RPCMode.All, playerNames[k], correctVotes, totalVotes - 1, currentPlayer);
 				else
-					GetComponent<NetworkView>().RPC ("ResultNonSpy", RPCMode.All, thePlayer, spyIndex, currentPlayer);
+					GetComponent<NetworkView>().RPC ("ResultNonSpy", RPCMode.All, playerNames[k], currentSpy, currentPlayer);
 			}
 		}
 	}
@@ -1641,8 +1606,7 @@ public class Interrogation : MonoBehaviour
 	[RPC]
 	public void SpyGuessedCorrectly (int currentPlayer)
 	{
-		float newTime = 0;
-		GetComponent<NetworkView>().RPC ("AdjustTimer", RPCMode.All, newTime);
+		GetComponent<NetworkView>().RPC ("AdjustTimer", RPCMode.All, 0f);
 	
 		hasVoted = true;
 		spyVoted = true;
@@ -1668,8 +1632,7 @@ public class Interrogation : MonoBehaviour
 	[RPC]
 	public void NameUsed ()
 	{
-		bool alreadyMadeBool = true;
-		alreadyMade = alreadyMadeBool;
+		alreadyMade = true;
 	}
 
 	[RPC]
