@@ -38,7 +38,7 @@ public class Interrogation : MonoBehaviour
 		notUsedRoles = new List<int> (new int[9]);
 		usedRoles = new List<int>(new int[10]);
 		
-		music.GetComponent<AudioSource>().PlayOneShot(musicClip);
+		music.PlayOneShot(musicClip);
 
 		newFontSizeButton = Mathf.RoundToInt(defaultFontSizeButton * Screen.height / (defaultSizeWidth * 1.0f));
 		newFontSizeLabel = Mathf.RoundToInt(defaultFontSizeLabel * Screen.height / (defaultSizeWidth * 1.0f));
@@ -412,7 +412,7 @@ public class Interrogation : MonoBehaviour
 			{
 				if (Event.current.type == EventType.Repaint)
 					KickedTimer -= Time.deltaTime;
-				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY * 1), DisconnectMessage.ToUpper());
+				GUI.Box(new Rect(Screen.width * .5f - playerPosX * 4, Screen.height * .5f - playerPosY * .5f, playerPosX * 8, playerPosY), DisconnectMessage.ToUpper());
 			}
 			if (editName)
 			{
@@ -465,12 +465,12 @@ public class Interrogation : MonoBehaviour
 						if (editingName == "Player Name")
 						{
 							if (playerName.Length < 18)
-								playerName = playerName + "" + digit;
+								playerName = playerName + digit;
 						}
 						else if (editingName == "Game Name")
 						{
 							if (gameName.Length < 18)
-								gameName = gameName + "" + digit;
+								gameName = gameName + digit;
 						}
 					}
 				}
@@ -1439,7 +1439,7 @@ public class Interrogation : MonoBehaviour
 	[RPC]
 	public void WhoIsFirst (int firstPlayer)
 	{
-		if (firstPlayer >= 0 && firstPlayer < playerNames.Count && playerNames[firstPlayer].ToString() == playerName)
+		if (firstPlayer >= 0 && firstPlayer < playerNames.Count && playerNames[firstPlayer] == playerName)
 			ImFirst = true;
 	}
 	
@@ -1592,7 +1592,7 @@ public class Interrogation : MonoBehaviour
 			{
 				GetComponent<AudioSource>().PlayOneShot(youLose);
 				if (result >= 0 && result < playerNames.Count)
-					endPhrase = string.Empty + playerNames[result] + " HAS DECIEVED YOU...";
+					endPhrase = playerNames[result] + " HAS DECIEVED YOU...";
 			}
 			
 			votingOver = true;
@@ -1625,7 +1625,7 @@ public class Interrogation : MonoBehaviour
 		{
 			GetComponent<AudioSource>().PlayOneShot(youLose);
 			if (currentSpy >= 0 && currentSpy < playerNames.Count)
-				endPhrase = string.Empty + playerNames[currentSpy] + " FOUND YOUR LOCATION...";
+				endPhrase = playerNames[currentSpy] + " FOUND YOUR LOCATION...";
 		}
 	}
 	
