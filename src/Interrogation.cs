@@ -902,7 +902,7 @@ public class Interrogation : MonoBehaviour
 					else 
 						GUI.Box(new Rect(Screen.width - Screen.width * .1f, Screen.height * .2f, Screen.width * .1f, Screen.height * .1f), ">");
 					
-					for (index = 0; index < 10; index++)
+					for (index = 0; index < playersAllowed; index++)
 					{
 						if (index < playerNames.Count)
 						{
@@ -1109,7 +1109,7 @@ public class Interrogation : MonoBehaviour
 							else
 							{
 								GUI.Box(new Rect(Screen.width * .5f - playerPosX * 2.5f, playerPosY, playerPosX*5, playerPosY), "DETERMINE MIMIC");
-								for (index = 0; index < 10; index++)
+								for (index = 0; index < playersAllowed; index++)
 								{
 									if (index < 5)
 									{
@@ -1327,7 +1327,7 @@ public class Interrogation : MonoBehaviour
 							else
 							{
 								GUI.Box(new Rect(Screen.width * .5f - playerPosX * 2.5f, playerPosY, playerPosX*5, playerPosY), "DETERMINE MIMIC");
-								for (index = 0; index < 10; index++)
+								for (index = 0; index < playersAllowed; index++)
 								{
 									if (index < 5)
 									{
